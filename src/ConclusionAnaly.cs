@@ -59,14 +59,14 @@ namespace BELNEZA.DecisonAnaly
             // file refers to.
             xmlDoc.XmlResolver = null;
             XmlElement root = null;
-            // Only IOException is turned into a false result here; any other exception thrown by
-            // Load reaches the caller.
+            // Whatever Load throws, such as IOException or XmlException for a malformed file, is
+            // turned into a false result here.
             try
             {
                 xmlDoc.Load(filePath);
                 root = xmlDoc.DocumentElement;
             }
-            catch (System.IO.IOException e)
+            catch (System.Exception e)
             {
                 return returnErr(e.Message);                
             }
@@ -149,6 +149,7 @@ namespace BELNEZA.DecisonAnaly
                 // Add throws when a well name appears twice in wellList.
                 wellConclusionMap.Add(wellName, conclusions);
             }
+            m_decisonResult = wellConclusionMap;
             return wellConclusionMap;
         }
 
