@@ -259,7 +259,7 @@ namespace BELNEZA.DecisonAnaly
         private Dictionary<string, DataTable> GetDataTableMap(string wellName)
         {
             Dictionary<string, DataTable> tableMap = new Dictionary<string, DataTable>();
-            foreach (DataItem item in m_dataSource)
+            foreach (DataItem item in m_dataSource.outItemMap.Values)
             {
                 DataTable tab = item.GetDataSource(wellName);
                 if (tab != null)
