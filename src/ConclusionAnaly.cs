@@ -96,7 +96,7 @@ namespace BELNEZA.DecisonAnaly
             xmlDoc.XmlResolver = null;
             // Loading the old file and then clearing it leaves an empty document, so the tree
             // nodes below replace the file's previous contents.
-            if (System.IO.File.Exists(filePath))
+            if (File.Exists(filePath))
             {
                 xmlDoc.Load(filePath); 
                 xmlDoc.RemoveAll(); 

@@ -185,7 +185,7 @@ namespace BELNEZA.DecisonAnaly
         public IEnumerator GetEnumerator()
         {
             // Yields KeyValuePair<string, DataItem> entries in dictionary order.
-            return (m_dataItemMap.GetEnumerator()); 
+            return m_dataItemMap.GetEnumerator(); 
         }
 
         #endregion
